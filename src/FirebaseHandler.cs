@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Firebase.RemoteConfig;
+using Firebase.Messaging;
+using System.Threading.Tasks;
+using UnityEngine.Events;
+using Firebase.Analytics;
+
+public class FirebaseHandler : MonoBehaviour
+{
+    public static FirebaseHandler Instance;
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        Instance = this;
+    }
+    public void Start()
+    {
+
+        System.Collections.Generic.Dictionary<string, object> p = new System.Collections.Generic.Dictionary<string, object>();
+        p.Add("installedwithlink", 0);
+
+        Firebase.RemoteConfig.FirebaseRemoteConfig.SetDefaults(p);
+        System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync();
+        fetchTask.ContinueWith(FetchComplete);
+    }
+    void LateStart()
+    {
+        Firebase.RemoteConfig.ConfigValue value4 = FirebaseRemoteConfig.GetValue("installedwithlink", null);   
+    }
+    void FetchComplete(Task fetchTask)
+    {
+        if (fetchTask.IsCanceled)
+        {
+            Debug.LogError("Remote Config: Fetch canceled.");
+        }
+        else if (fetchTask.IsFaulted)
+        {
+            Debug.LogError("Remote Config: Fetch encountered an error.");
+        }
+        else if (fetchTask.IsCompleted)
+        {
+
+        }
+
+        ConfigInfo info = FirebaseRemoteConfig.Info;
+
+        switch (info.LastFetchStatus)
+        {
+            case LastFetchStatus.Success:
+                FirebaseRemoteConfig.ActivateFetched();
+                LateStart();
+                break;
+            case LastFetchStatus.Failure:
+                switch (info.LastFetchFailureReason)
+                {
+                    case FetchFailureReason.Error:
+                        UnityEngine.Debug.Log("Remote Config: Fetch failed for unknown reason");
+                        break;
+                    case FetchFailureReason.Throttled:
+                        UnityEngine.Debug.Log("Remote Config: Fetch throttled until " + info.ThrottledEndTime);
+                        break;
+                }
+                break;
+            case LastFetchStatus.Pending:
+                UnityEngine.Debug.Log("Remote Config: Latest Fetch call still pending.");
+                break;
+        }
+    }
+
+    public void OnTokenReceived(object sender, TokenReceivedEventArgs token)
+    {
+        UnityEngine.Debug.Log("WWWReceived Registration Token: " + token.Token);
+    }
+
+    public void OnMessageReceived(object sender, MessageReceivedEventArgs e)
+    {
+        string _key = string.Empty;
+        string _value = string.Empty;
+
+        Firebase.Analytics.FirebaseAnalytics.LogEvent("notification_gifts",
+            new Parameter[]
+            {
+            new Parameter("key_value", _key+" "+_value),
+            }
+            );
+
+
+        foreach (KeyValuePair<string, string> values in e.Message.Data)
+        {
+            UnityEngine.Debug.Log("Data: " + values.Key + values.Value);
+            _key = values.Key.ToString();
+            _value = values.Value.ToString();
+            switch (_key)
+            {
+                case "pushnot_freegold":
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour of its own; its constructor and callbacks are empty.
+/// </summary>
+public class VendingMachine : MonoBehaviour
+{
+	public VendingMachine()
+	{
+	}
+
+	// Use this for initialization
+	void Start ()
+    {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
