@@ -18,6 +18,8 @@ public class FirebaseHandler : MonoBehaviour
     }
     public void Start()
     {
+        FirebaseMessaging.TokenReceived += OnTokenReceived;
+        FirebaseMessaging.MessageReceived += OnMessageReceived;
 
         System.Collections.Generic.Dictionary<string, object> p = new System.Collections.Generic.Dictionary<string, object>();
         p.Add("installedwithlink", 0);

@@ -1225,7 +1225,7 @@ public class GameManager : MonoBehaviour
     public void GoToAddMoney()
     {
 
-        if(TutorialHandler.Instance.Tutorial && TutorialHandler.Instance.TutorialState != TutorialHandler.TutorialStates.None)
+        if(TutorialHandler.Instance.Tutorial && TutorialHandler.Instance.TutorialState != TutorialHandler.TutorialStates.GoToCoins)
         {
             return;
         }

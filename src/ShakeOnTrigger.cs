@@ -11,7 +11,7 @@ public class ShakeOnTrigger : MonoBehaviour {
         // Fading out over zero seconds keeps it silent until the player enters; it then fades in
         // over 1 second and out over 3.
         _shakeInstance.StartFadeOut(0);
-        _shakeInstance.DeleteOnInactive = true;
+        _shakeInstance.DeleteOnInactive = false;
 	}
 	
     private void OnTriggerEnter(Collider c)
