@@ -99,7 +99,7 @@ public static class Scenes
         GameObject canvas = Canvas("Canvas");
         Slider bar = UI("LoadingBar", canvas.transform, 270, 200).AddComponent<Slider>();
         Text text = Label("LoadingText", canvas.transform, "", 270, 260);
-        GameObject popup = UI("PermissionPopUp", canvas.transform, 270, 480);
+        GameObject popup = UI("PermissionPopUp", canvas.transform, 270, 480, false);
         Label("PermissionText", popup.transform, "We use your data to show ads and notifications. OK?");
         Fader(canvas.transform);
 

@@ -93,9 +93,10 @@ namespace UnityEngine
         {
             get
             {
-                if (values != null) return values;
+                string path = Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+                if (values != null && path == file) return values;
                 values = new Dictionary<string, string>();
-                file = Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+                file = path;
                 if (File.Exists(file))
                     foreach (string line in File.ReadAllLines(file))
                     {
