@@ -174,7 +174,7 @@ public static class Scenes
             for (int row = 0; row < 4; row++)
             {
                 GameObject toy = new GameObject("Toy_" + (inv + 1) + "_" + (row + 1)) { tag = "Item", layer = ItemLayer };
-                Box(toy, 0.5f, 0.5f, 0.5f);
+                Box(toy, 0.5f, 0.25f, 0.5f);
                 toy.AddComponent<Rigidbody>();
                 toy.AddComponent<VendingItem>();
                 toy.AddComponent<ObjectRotater>();
