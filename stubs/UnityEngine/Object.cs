@@ -165,7 +165,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, onEnabled, started;
-        public bool isActiveAndEnabled { get { return onEnabled; } }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
     }
 
@@ -182,8 +181,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return localAngles; } set { localAngles = Mathf.NormalizeAngles(value); } }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public void SetParent(Transform newParent)
         {

@@ -164,14 +164,9 @@ namespace UnityEngine
     public class WWW
     {
         public readonly byte[] bytes;
-        public readonly string error;
         public bool isDone { get { return true; } }
 
-        public WWW(string url)
-        {
-            try { bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url); }
-            catch (IOException e) { error = e.Message; bytes = new byte[0]; }
-        }
+        public WWW(string url) { bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url); }
     }
 
     public class Material : Object { }
