@@ -107,7 +107,7 @@ namespace UnityEngine
         internal static void Apply(MonoBehaviour mb)
         {
             GameObject go = mb.gameObject;
-            if (building || go.isAsset || mb.destroyed || !objects.Contains(go)) return;
+            if (building || go.isAsset || go.destroyed || mb.destroyed) return;
             if (go.activeInHierarchy && !mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
             bool on = mb.awoken && go.activeInHierarchy && mb.enabled && !mb.destroyed;
             if (on == mb.onEnabled) return;
