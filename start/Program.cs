@@ -58,6 +58,7 @@ public static class Program
                     Engine.Send(mb, words[0] == "pause" ? "OnApplicationPause" : "OnApplicationFocus", state);
                 break;
             case "message":
+                if (value == "") { Console.WriteLine("Usage: message <key> <value>"); break; }
                 FirebaseMessaging.Deliver(new Dictionary<string, string> { { arg, value } });
                 break;
             case "show": Show(); break;
@@ -95,6 +96,7 @@ public static class Program
     static void Tap(string name)
     {
         Camera cam = Camera.main;
+        if (cam == null) { Console.WriteLine("No camera to tap through"); return; }
         Vector3 best = Vector3.zero;
         float nearest = float.MaxValue;
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
@@ -120,6 +122,8 @@ public static class Program
         foreach (Slider s in UnityEngine.Object.FindObjectsOfType<Slider>()) Console.WriteLine("slider: " + s.name + " = " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
         foreach (ParticleSystem p in UnityEngine.Object.FindObjectsOfType<ParticleSystem>())
             if (p.isPlaying) Console.WriteLine("particles: " + p.name);
+        int flying = UnityEngine.Object.FindObjectsOfType<Particle>().Length;
+        if (flying > 0) Console.WriteLine("coins flying: " + flying);
         VendingMachine machine = UnityEngine.Object.FindObjectOfType<VendingMachine>();
         if (machine != null) Console.WriteLine("material: " + machine.GetComponent<MeshRenderer>().materials[0]);
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
