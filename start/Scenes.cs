@@ -11,7 +11,7 @@ public static class Scenes
     public const int ItemLayer = 8, RowLayer = 9;
 
     static readonly float[] RowX = { -2.25f, -0.75f, 0.75f, 2.25f };
-    static readonly int[] RowPrices = { 50, 100, 150, 200 };
+    static readonly int[] RowPrices = { 20, 100, 150, 200 };
 
     // ---- building blocks ----
 

@@ -22,7 +22,8 @@ public class JobTests1 : GameTest
     public void LoadingScreenWaitsForPermissionThenOpensGame()
     {
         Launch(returning: false);
-        Run("wait 0.3");
+        Run("wait 0.3", "tap LoadingBar", "message");
+        Assert.True(Has(Log.ToString(), "No camera to tap through") && Has(Log.ToString(), "Usage: message <key> <value>"));
         string s = Show();
         Assert.True(Has(s, "scene: Loading") && Has(s, "text: Canvas/LoadingText = LOADING..."));
         Assert.InRange(Object.FindObjectOfType<Slider>().value, 0.05f, 0.85f);
@@ -85,7 +86,7 @@ public class JobTests1 : GameTest
         Launch();
         string s = Show();
         Assert.True(Has(s, "button: Play") && Has(s, "text: HUD/Gold = 30") && Has(s, "textmesh: Display = $:00,00") && Has(s, "material: MachineSkin_3"));
-        Assert.True(Has(s, "textmesh: Row_1 = $:00,50") && Has(s, "textmesh: Row_2 = $:01,00") && Has(s, "textmesh: Row_3 = $:01,50") && Has(s, "textmesh: Row_4 = $:02,00"));
+        Assert.True(Has(s, "textmesh: Row_1 = $:00,20") && Has(s, "textmesh: Row_2 = $:01,00") && Has(s, "textmesh: Row_3 = $:01,50") && Has(s, "textmesh: Row_4 = $:02,00"));
         for (int r = 1; r <= 4; r++) Assert.Equal(3, Named("Toy_3_" + r + "(Clone)").Length);
         Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Toy_1_"));
     }
@@ -289,9 +290,9 @@ public class JobTests1 : GameTest
         Assert.True(GM.MoneyInVendingMachine == 0 && GM.DroppedItems.Count == 1);
         Coins("Coin_1d");
         Run("tap Row_1", "tap Row_1");
-        Assert.True(GM.MoneyInVendingMachine == 50 && GM.DroppedItems.Count == 2);
+        Assert.True(GM.MoneyInVendingMachine == 80 && GM.DroppedItems.Count == 2);
         Run("wait 1", "tap Row_1");
-        Assert.True(GM.MoneyInVendingMachine == 0 && GM.DroppedItems.Count == 3);
+        Assert.True(GM.MoneyInVendingMachine == 60 && GM.DroppedItems.Count == 3);
     }
 
     [Fact] // CentsToString, and the display's cap above 9999 cents

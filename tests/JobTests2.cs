@@ -16,7 +16,6 @@ public class JobTests2 : GameTest
 {
     static Transform T(string n) { return Obj.FindObjectsOfType<Transform>().First(t => t.name == n); }
     static string[] Toys() { return Obj.FindObjectsOfType<VendingItem>().Select(v => v.name.Substring(0, 6)).Distinct().ToArray(); }
-    static int Particles() { return Obj.FindObjectsOfType<Particle>().Length; }
     int Count(string s) { return Regex.Matches(Log.ToString(), Regex.Escape(s)).Count; }
     string Step() { return Regex.Match(Show(), @"arrow: Arrow_(?!Row)(\w+)").Groups[1].Value; }
     void Play(int cents = 0) { Random.InitState(4); Run("click Play", "wait 1.5"); GM.AddMoney(cents); }
@@ -140,8 +139,9 @@ public class JobTests2 : GameTest
         Assert.Contains("text: HUD/Gold = 30", Show());
         Run("click WatchVideo");
         Assert.Contains("Ads: rewarded video watched", Log.ToString());
-        Assert.Contains("text: HUD/Gold = 40", Show());
-        Assert.True(Particles() > 0);
+        s = Show();
+        Assert.Contains("text: HUD/Gold = 40", s);
+        Assert.Contains("coins flying: ", s);
         Run("click CloseShop");
         Assert.DoesNotContain("button: GoldPack_1", Show());
     }
@@ -171,7 +171,7 @@ public class JobTests2 : GameTest
         string s = Show();
         Assert.Contains("text: HUD/Gold = 13", s);
         Assert.DoesNotContain("FreeCoins", s);
-        Assert.True(Particles() > 0);
+        Assert.Contains("coins flying: ", s);
     }
 
     [Fact] // job 21
@@ -182,7 +182,7 @@ public class JobTests2 : GameTest
         Play();
         Run("click AddMoney");
         Assert.Equal("AddCoins", Step());
-        Run("wait 1", "tap Coin_1d", "wait 1");
+        Run("wait 1", "tap Coin_50c", "wait 1");
         Assert.Equal("GoToVending", Step());
         Run("click GrabPresents");
         Assert.Equal("BuyPresent", Step());
@@ -230,10 +230,15 @@ public class JobTests2 : GameTest
     public void Notifications()
     {
         Launch();
+        GM.AddGold(-24);
         Run("pause true");
         var n = AndroidNotifications.Scheduled;
         Assert.Equal(new[] { 12 }, n.Keys);
         Assert.InRange(n[12].delay.TotalHours, 23.99, 24.0);
+        Play();
+        Run("click AddMoney", "wait 1", "tap Coin_1d", "key Space");
+        Assert.Equal(new[] { 0, 12 }, n.Keys.OrderBy(k => k));
+        Assert.InRange(n[0].delay.TotalMinutes, 29.5, 30.0);
         Run("focus true");
         Assert.Empty(n);
     }
@@ -272,7 +277,7 @@ public class JobTests2 : GameTest
         Assert.NotEmpty(ps);
         Assert.All(ps, p => Assert.True(Vector3.Distance(p.transform.position, gold) < 400));
         Run("wait 2");
-        Assert.Equal(0, Particles());
+        Assert.DoesNotContain("coins flying", Show());
     }
 
     [Fact] // job 26
@@ -439,22 +444,6 @@ public class JobTests2 : GameTest
         s = Show();
         Assert.Contains("text: HUD/Gold = 4", s);
         Assert.Contains("text: HUD/FreeCoins = Free coins: 29:5", s);
-    }
-
-    [Fact] // rule: notifications
-    public void FreeCoinNotificationOnceGoldIsFive()
-    {
-        Launch();
-        GM.AddGold(-24);
-        Run("pause true");
-        var n = AndroidNotifications.Scheduled;
-        Assert.Equal(new[] { 12 }, n.Keys);
-        Play();
-        Run("click AddMoney", "wait 1", "tap Coin_1d", "key Space");
-        Assert.Equal(new[] { 0, 12 }, n.Keys.OrderBy(k => k));
-        Assert.InRange(n[0].delay.TotalMinutes, 29.5, 30.0);
-        Run("focus true");
-        Assert.Empty(n);
     }
 
     [Fact] // rule: paid purchases
