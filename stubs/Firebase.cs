@@ -20,8 +20,6 @@ namespace Firebase.RemoteConfig
     {
         readonly object value;
         public ConfigValue(object value) { this.value = value; }
-        public string StringValue => value == null ? "" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-        public long LongValue => value == null ? 0 : Convert.ToInt64(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static class FirebaseRemoteConfig
@@ -79,7 +77,6 @@ namespace Firebase.Messaging
 
     public static class FirebaseMessaging
     {
-        static EventHandler<TokenReceivedEventArgs> tokenReceived;
         static string token;
 
         // A subscriber is handed this app instance's token at once.
@@ -87,7 +84,6 @@ namespace Firebase.Messaging
         {
             add
             {
-                tokenReceived += value;
                 if (token == null)
                 {
                     token = Guid.NewGuid().ToString("N");
@@ -95,7 +91,7 @@ namespace Firebase.Messaging
                 }
                 value?.Invoke(null, new TokenReceivedEventArgs(token));
             }
-            remove { tokenReceived -= value; }
+            remove { }
         }
 
         public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
@@ -112,7 +108,6 @@ namespace Firebase.Messaging
 
         public static void Reset()
         {
-            tokenReceived = null;
             MessageReceived = null;
             token = null;
         }

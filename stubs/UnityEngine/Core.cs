@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static void Reset() { now = 0; frameCount = 0; timeSinceLevelLoad = 0; }
     }
 
-    public enum KeyCode { None, Space, Return, Escape, Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9 }
+    public enum KeyCode { Space, Escape, Keypad1, Keypad2, Keypad3, Keypad8 }
 
     /// <summary>Keys and touches are set by the host for one frame.</summary>
     public static class Input
@@ -49,7 +49,7 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -156,7 +156,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     /// <summary>Scenes are registered by index by the host, each with the code that builds it.</summary>
@@ -172,7 +171,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int index)
         {
-            activeScene = new Scene { name = scenes[index].name, buildIndex = index };
+            activeScene = new Scene { name = scenes[index].name };
             Time.timeSinceLevelLoad = 0;
             Engine.LoadScene(scenes[index].build);
         }

@@ -56,12 +56,11 @@ namespace UnityEngine
         internal bool dontDestroy, isAsset;
         internal readonly List<Component> components = new List<Component>();
 
-        public GameObject(string name = "New Game Object", params Type[] types)
+        public GameObject(string name = "New Game Object")
         {
             this.name = name;
             Attach(new Transform());
             Engine.Register(this);
-            foreach (Type t in types) AddComponent(t);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -212,8 +211,6 @@ namespace UnityEngine
         }
 
         public Vector3 up { get { return TransformDirection(Vector3.up); } }
-        public Vector3 forward { get { return TransformDirection(Vector3.forward); } }
-        public Vector3 right { get { return TransformDirection(Vector3.right); } }
 
         public Vector3 TransformDirection(Vector3 v) { return Mathf.RotateEuler(eulerAngles, v); }
 

@@ -40,15 +40,11 @@ namespace UnityEngine
     public class Collision
     {
         public Vector3 relativeVelocity;
-        public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
@@ -80,7 +76,7 @@ namespace UnityEngine
                 if (t >= 0 && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = box, distance = t, point = ray.GetPoint(t) };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return hitInfo.collider != null;
@@ -132,8 +128,8 @@ namespace UnityEngine
                     contacts.Add(hit);
                     if (!body.contacts.Contains(hit))
                     {
-                        Engine.SendToObject(body.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = impact, collider = hit });
-                        Engine.SendToObject(hit.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = impact, collider = own });
+                        Engine.SendToObject(body.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = impact });
+                        Engine.SendToObject(hit.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = impact });
                     }
                 }
                 body.contacts = contacts;
