@@ -18,8 +18,6 @@ namespace Firebase.RemoteConfig
 
     public class ConfigValue
     {
-        readonly object value;
-        public ConfigValue(object value) { this.value = value; }
     }
 
     public static class FirebaseRemoteConfig
@@ -50,7 +48,7 @@ namespace Firebase.RemoteConfig
         {
             defaults.TryGetValue(key, out object v);
             UnityEngine.Debug.Log("Remote Config: " + key + " = " + v);
-            return new ConfigValue(v);
+            return new ConfigValue();
         }
     }
 }
