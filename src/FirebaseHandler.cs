@@ -82,14 +82,6 @@ public class FirebaseHandler : MonoBehaviour
         string _key = string.Empty;
         string _value = string.Empty;
 
-        Firebase.Analytics.FirebaseAnalytics.LogEvent("notification_gifts",
-            new Parameter[]
-            {
-            new Parameter("key_value", _key+" "+_value),
-            }
-            );
-
-
         foreach (KeyValuePair<string, string> values in e.Message.Data)
         {
             UnityEngine.Debug.Log("Data: " + values.Key + values.Value);
@@ -101,5 +93,12 @@ public class FirebaseHandler : MonoBehaviour
                     break;
             }
         }
+
+        Firebase.Analytics.FirebaseAnalytics.LogEvent("notification_gifts",
+            new Parameter[]
+            {
+            new Parameter("key_value", _key+" "+_value),
+            }
+            );
     }
 }

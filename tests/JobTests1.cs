@@ -51,7 +51,7 @@ public class JobTests1 : GameTest
         int from = Log.GetStringBuilder().Length;
         Run("message pushnot_freegold 10");
         Assert.Contains("Data: pushnot_freegold10", Since(from));
-        Assert.Contains("Analytics: notification_gifts", Since(from));
+        Assert.Contains("Analytics: notification_gifts key_value=pushnot_freegold 10", Since(from));
     }
 
     [Fact] // job 3
