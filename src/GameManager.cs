@@ -649,10 +649,10 @@ public class GameManager : MonoBehaviour
             StartCoroutine(SpawnCoins(1, Pool_Coins_1d));
 
         if(index == 2)
-            StartCoroutine(SpawnCoins(2, Pool_Coins_10c));
+            StartCoroutine(SpawnCoins(2, Pool_Coins_50c));
 
         if(index == 3)
-            StartCoroutine(SpawnCoins(3, Pool_Coins_50c));
+            StartCoroutine(SpawnCoins(3, Pool_Coins_10c));
     }
 
     IEnumerator SpawnCoins(int amount, GameObject[] Arr)

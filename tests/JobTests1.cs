@@ -133,14 +133,14 @@ public class JobTests1 : GameTest
         Assert.True(Has(s, "text: HUD/Gold = 5") && Has(s, "textmesh: Display = $:01,00"));
         Run("tap Coin_50c", "wait 1.5");
         s = Show();
-        Assert.True(Has(s, "text: HUD/Gold = 3") && Has(s, "textmesh: Display = $:01,20"));
+        Assert.True(Has(s, "text: HUD/Gold = 3") && Has(s, "textmesh: Display = $:02,00"));
         Run("tap Coin_10c", "wait 1.5");
         s = Show();
-        Assert.True(Has(s, "text: HUD/Gold = 0") && Has(s, "textmesh: Display = $:02,70"));
+        Assert.True(Has(s, "text: HUD/Gold = 0") && Has(s, "textmesh: Display = $:02,30"));
         Assert.Equal(6, Count(Log.ToString(), "Sound: InsertCash"));
         Run("tap Coin_10c", "wait 1.5");
         s = Show();
-        Assert.True(Has(s, "button: WatchVideo") && Has(s, "text: HUD/Gold = 0") && Has(s, "textmesh: Display = $:02,70"));
+        Assert.True(Has(s, "button: WatchVideo") && Has(s, "text: HUD/Gold = 0") && Has(s, "textmesh: Display = $:02,30"));
     }
 
     [Fact] // job 8
@@ -283,10 +283,10 @@ public class JobTests1 : GameTest
         Random.InitState(1);
         Launch();
         Run("click Play", "wait 1.5");
-        Coins("Coin_10c");
+        Coins("Coin_1d");
         Run("tap Row_4", "wait 0.5");
-        Assert.True(GM.MoneyInVendingMachine == 150 && GM.DroppedItems.Count == 0);
-        Run("tap Row_3", "wait 1");
+        Assert.True(GM.MoneyInVendingMachine == 100 && GM.DroppedItems.Count == 0);
+        Run("tap Row_2", "wait 1");
         Assert.True(GM.MoneyInVendingMachine == 0 && GM.DroppedItems.Count == 1);
         Coins("Coin_1d");
         Run("tap Row_1", "tap Row_1");
