@@ -38,7 +38,7 @@ public class NotificationsHandler : MonoBehaviour {
 			int TimeToNotify = (int)Mathf.Abs((float)t.TotalSeconds);
 			int TimeFinnished = (int)t.TotalSeconds;
 
-			if (TimeFinnished < 0) {
+			if (TimeFinnished >= 0) {
 				Notifications[i].Title = string.Empty;
 			}
 		}

@@ -241,6 +241,8 @@ public class JobTests2 : GameTest
         Assert.InRange(n[0].delay.TotalMinutes, 29.5, 30.0);
         Run("focus true");
         Assert.Empty(n);
+        Run("pause true");
+        Assert.Equal(new[] { 0, 12 }, n.Keys.OrderBy(k => k));
     }
 
     [Fact] // job 25
