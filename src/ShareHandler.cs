@@ -59,7 +59,7 @@ public class ShareHandler : MonoBehaviour
     public IEnumerator DoShareTextAndVideo()
     {
         // LOAD VIDEO
-        string videoPath = Application.streamingAssetsPath + "/StreamingAssets/small_1_1.mp4";
+        string videoPath = Application.streamingAssetsPath + "/small_1_1.mp4";
 
         WWW data = new WWW(videoPath);
         while (!data.isDone)
