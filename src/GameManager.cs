@@ -203,7 +203,7 @@ public class GameManager : MonoBehaviour
                 }
             }else{
                 //COUNT DOWN TIL 10 COINS APPEAR;
-                UI_FreeCoins.text = "Free coins: " + string.Format("{00}:{1:00}", minutes, seconds);
+                UI_FreeCoins.text = "Free coins: " + string.Format("{0:00}:{1:00}", minutes, seconds);
             }
 
             if(Gold < 5){
@@ -1102,6 +1102,7 @@ public class GameManager : MonoBehaviour
                 AddGold(-10);
 
                 PlayerPrefs.SetInt("Inventory_"+ID+"_Unlocked", 1);
+                PlayerPrefs.SetInt("InventoryID",ID);
                 InventoryID = ID;
                 Emptymachine();
 

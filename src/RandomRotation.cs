@@ -20,6 +20,6 @@ public class RandomRotation : MonoBehaviour {
 				TreeList[Random.Range(1, TreeList.Length)].gameObject.SetActive(true);
 
 				transform.eulerAngles = new Vector3(transform.eulerAngles.x, Random.Range(0, 360), transform.eulerAngles.z);
-				transform.localPosition = new Vector3(StartPos.x + Random.Range(-1, 1), StartPos.y, StartPos.z + Random.Range(-1, 1));
+				transform.localPosition = new Vector3(StartPos.x + Random.Range(-1f, 1f), StartPos.y, StartPos.z + Random.Range(-1f, 1f));
 		}
 }

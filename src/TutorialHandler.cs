@@ -48,7 +48,7 @@ public class TutorialHandler : MonoBehaviour {
                 TutorialState = TutorialStates.GoToCoins;
                 Arrow_GoToCoins.SetActive(true);
 
-                if (!FirstTimeTutorial) {
+                if (FirstTimeTutorial) {
                     FirebaseAnalytics.LogEvent("Gameplay",
                         new Parameter("Tutorial", "Tutorial started")
                     );

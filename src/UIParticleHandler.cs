@@ -47,7 +47,7 @@ public class UIParticleHandler : MonoBehaviour {
 										Particles[CurrentParticle].img.sprite = Puzzle;
 								}
 
-								Particles[CurrentParticle].Tr.Rotate(0, 0, (num * (CurrentParticle + 1)) + Random.Range(-10, 10));
+								Particles[CurrentParticle].Tr.Rotate(0, 0, (num * (i + 1)) + Random.Range(-10, 10));
 
 								Particles[CurrentParticle].gameObject.SetActive(true);
 								CurrentParticle++;
