@@ -21,16 +21,15 @@ public class FirebaseHandler : MonoBehaviour
         FirebaseMessaging.TokenReceived += OnTokenReceived;
         FirebaseMessaging.MessageReceived += OnMessageReceived;
 
-        System.Collections.Generic.Dictionary<string, object> p = new System.Collections.Generic.Dictionary<string, object>();
+        Dictionary<string, object> p = new Dictionary<string, object>();
         p.Add("installedwithlink", 0);
 
-        Firebase.RemoteConfig.FirebaseRemoteConfig.SetDefaults(p);
-        System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync();
-        fetchTask.ContinueWith(FetchComplete);
+        FirebaseRemoteConfig.SetDefaults(p);
+        FirebaseRemoteConfig.FetchAsync().ContinueWith(FetchComplete);
     }
     void LateStart()
     {
-        Firebase.RemoteConfig.ConfigValue value4 = FirebaseRemoteConfig.GetValue("installedwithlink", null);   
+        ConfigValue value4 = FirebaseRemoteConfig.GetValue("installedwithlink", null);   
     }
     void FetchComplete(Task fetchTask)
     {
@@ -59,22 +58,22 @@ public class FirebaseHandler : MonoBehaviour
                 switch (info.LastFetchFailureReason)
                 {
                     case FetchFailureReason.Error:
-                        UnityEngine.Debug.Log("Remote Config: Fetch failed for unknown reason");
+                        Debug.Log("Remote Config: Fetch failed for unknown reason");
                         break;
                     case FetchFailureReason.Throttled:
-                        UnityEngine.Debug.Log("Remote Config: Fetch throttled until " + info.ThrottledEndTime);
+                        Debug.Log("Remote Config: Fetch throttled until " + info.ThrottledEndTime);
                         break;
                 }
                 break;
             case LastFetchStatus.Pending:
-                UnityEngine.Debug.Log("Remote Config: Latest Fetch call still pending.");
+                Debug.Log("Remote Config: Latest Fetch call still pending.");
                 break;
         }
     }
 
     public void OnTokenReceived(object sender, TokenReceivedEventArgs token)
     {
-        UnityEngine.Debug.Log("WWWReceived Registration Token: " + token.Token);
+        Debug.Log("WWWReceived Registration Token: " + token.Token);
     }
 
     public void OnMessageReceived(object sender, MessageReceivedEventArgs e)
@@ -84,9 +83,9 @@ public class FirebaseHandler : MonoBehaviour
 
         foreach (KeyValuePair<string, string> values in e.Message.Data)
         {
-            UnityEngine.Debug.Log("Data: " + values.Key + values.Value);
-            _key = values.Key.ToString();
-            _value = values.Value.ToString();
+            Debug.Log("Data: " + values.Key + values.Value);
+            _key = values.Key;
+            _value = values.Value;
             switch (_key)
             {
                 case "pushnot_freegold":
@@ -94,7 +93,7 @@ public class FirebaseHandler : MonoBehaviour
             }
         }
 
-        Firebase.Analytics.FirebaseAnalytics.LogEvent("notification_gifts",
+        FirebaseAnalytics.LogEvent("notification_gifts",
             new Parameter[]
             {
             new Parameter("key_value", _key+" "+_value),

@@ -153,8 +153,7 @@ public class GameManager : MonoBehaviour
 
         if(!PlayerPrefs.HasKey("MachineResetTime"))
         {
-            System.DateTime dateTimeToAdd = System.DateTime.Now;
-            dateTimeToAdd = dateTimeToAdd.AddMinutes(30); // +30minutes
+            DateTime dateTimeToAdd = DateTime.Now.AddMinutes(30); // +30minutes
 
             PlayerPrefs.SetString("MachineResetTime", dateTimeToAdd.ToBinary().ToString()); //store for 30 minute intervals.
         }
@@ -169,9 +168,7 @@ public class GameManager : MonoBehaviour
             freecoinstimer = 0f;
         
             //Update coin wallet
-            long temp = Convert.ToInt64(PlayerPrefs.GetString("MachineResetTime"));
-
-            System.TimeSpan TimeDifference = System.DateTime.Now.Subtract(DateTime.FromBinary(temp));
+            TimeSpan TimeDifference = DateTime.Now.Subtract(DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("MachineResetTime"))));
 
             int seconds = (int)Mathf.Abs((float)TimeDifference.TotalSeconds);
             int minutes = 0;
@@ -575,8 +572,7 @@ public class GameManager : MonoBehaviour
         }
         int x = Levels[CurrentLevel];
 
-        List<VendingRow> Rows = new List<VendingRow>();
-        Rows = VendingRows.ToList();
+        List<VendingRow> Rows = VendingRows.ToList();
 
         List<VendingRow> RandomRows = new List<VendingRow>();
 
@@ -686,7 +682,6 @@ public class GameManager : MonoBehaviour
 
         ActiveCans += 1;
 
-        bool SpawnedItem = false;
         GameObject[] ItemArray = GetCanPool(ID);
         
         for(int j = 0;j < ItemArray.Length;j++)
@@ -1011,8 +1006,7 @@ public class GameManager : MonoBehaviour
         PlayerPrefs.SetInt("Gold", Gold);
 
         if(Gold <= 5){
-            System.DateTime dateTimeToAdd = System.DateTime.Now;
-            dateTimeToAdd = dateTimeToAdd.AddMinutes(30); // +30minutes
+            DateTime dateTimeToAdd = DateTime.Now.AddMinutes(30); // +30minutes
 
             PlayerPrefs.SetString("MachineResetTime", dateTimeToAdd.ToBinary().ToString()); //store for 30 minute intervals.
             
@@ -1179,8 +1173,6 @@ public class GameManager : MonoBehaviour
 
     public string CentsToString(int num)
     {
-        string CentString = string.Empty;
-
         int RemaingInCent = num;
 
 
@@ -1215,8 +1207,7 @@ public class GameManager : MonoBehaviour
             PrettyCentString = "00";
         }
 
-        CentString = "$:" + PrettyEuroString + "," + PrettyCentString;
-        return CentString;
+        return "$:" + PrettyEuroString + "," + PrettyCentString;
     }
 
     public void SwitchDetailMode()
@@ -1262,8 +1253,7 @@ public class GameManager : MonoBehaviour
             LevelXp = 0;
         }
 
-        float XpUi = ((float)LevelXp) / 100f;
-        XpSlider.value = XpUi;
+        XpSlider.value = LevelXp / 100f;
     }
 
     public void ShowCoinShop()

@@ -40,7 +40,7 @@ public class MoveToGameScene : MonoBehaviour
                 loadingProgbar.value = 1.0f;
                 loadingText.text = "READY!!";
 
-                ScreenFader Sf = FindObjectOfType<ScreenFader>() as ScreenFader;
+                ScreenFader Sf = FindObjectOfType<ScreenFader>();
                 Sf.StartFadeIn();
 
                 while (!Sf.FadingInDone)

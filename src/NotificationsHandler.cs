@@ -15,11 +15,10 @@ public class NotificationsHandler : MonoBehaviour {
 	}
 
     void Start() {
-		DateTime FT = DateTime.Now;
-		FT = FT.AddMinutes(1 * 60 * 24);
+		DateTime FT = DateTime.Now.AddMinutes(1 * 60 * 24);
 		Instance.AddNotification(12, "Your vending machine is waiting!", "Play now and collect new items!", "Group_PlayAgain", FT);
 
-		UseNotifications = PlayerPrefs.GetInt("UseNotifications", 0) == 1 ? false : true;
+		UseNotifications = PlayerPrefs.GetInt("UseNotifications", 0) != 1;
 
 		if (!UseNotifications) {
 			CancelAllNotifications();
@@ -31,11 +30,7 @@ public class NotificationsHandler : MonoBehaviour {
 		AndroidNotifications.cancelAll();
 		AndroidNotifications.clearAll();
 		for (int i = 0; i < Notifications.Length; i++) {
-			DateTime FinDate = DateTime.Now;
-			FinDate = Notifications[i].FinTime;
-
-			TimeSpan t = DateTime.Now.Subtract(FinDate);
-			int TimeToNotify = (int)Mathf.Abs((float)t.TotalSeconds);
+			TimeSpan t = DateTime.Now.Subtract(Notifications[i].FinTime);
 			int TimeFinnished = (int)t.TotalSeconds;
 
 			if (TimeFinnished >= 0) {
@@ -52,10 +47,7 @@ public class NotificationsHandler : MonoBehaviour {
 		if (UseNotifications) {
 
 			CancelNotification(ID);
-			int id = ID;
-			string titel = Title;
-			string tickerTitle = Body;
-			int TimeToNotify = (int)Mathf.Abs((int)Seconds);
+			int TimeToNotify = Mathf.Abs(Seconds);
 			int mins = 0;
 			int hours = 0;
 
@@ -70,7 +62,7 @@ public class NotificationsHandler : MonoBehaviour {
 
 			TimeSpan delay = new TimeSpan(hours, mins, TimeToNotify);
 
-			var builder = new NotificationBuilder(id, titel, tickerTitle).setTicker(titel).setDelay(delay).setAutoCancel(true).setGroup(Group);
+			var builder = new NotificationBuilder(ID, Title, Body).setTicker(Title).setDelay(delay).setAutoCancel(true).setGroup(Group);
 
 			AndroidNotifications.scheduleNotification(builder.build());
 		}
@@ -95,10 +87,7 @@ public class NotificationsHandler : MonoBehaviour {
 	public void SetupNotifications() {
 		for (int i = 0; i < Notifications.Length; i += 1) {
 			if (Notifications[i].Title.Length > 0) {
-				DateTime FinDate = DateTime.Now;
-				FinDate = Notifications[i].FinTime;
-
-				TimeSpan t = DateTime.Now.Subtract(FinDate);
+				TimeSpan t = DateTime.Now.Subtract(Notifications[i].FinTime);
 				int TimeToNotify = (int)Mathf.Abs((float)t.TotalSeconds);
 				int TimeFinnished = (int)t.TotalSeconds;
 

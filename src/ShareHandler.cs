@@ -42,7 +42,7 @@ public class ShareHandler : MonoBehaviour
 
     public void ShareText()
     {
-        NativeShare.Share(TITLE, TEXT, ShareHandler.FILE_PROVIDER_NAME);
+        NativeShare.Share(TITLE, TEXT, FILE_PROVIDER_NAME);
     }
 
     public void ShareTextAndImage()
@@ -72,7 +72,7 @@ public class ShareHandler : MonoBehaviour
         File.WriteAllBytes(filename, data.bytes);
 
         Debug.Log("videoPath: " + filename);
-        NativeShare.Share(TITLE, TEXT, filename, "video/mp4", ShareHandler.FILE_PROVIDER_NAME);
+        NativeShare.Share(TITLE, TEXT, filename, "video/mp4", FILE_PROVIDER_NAME);
     }
 
     IEnumerator captureScreenshot()
@@ -114,6 +114,6 @@ public class ShareHandler : MonoBehaviour
             new Parameter("Share", "Present with screenshot")
         );
 
-        NativeShare.Share(TITLE, TEXT, path, "image/*", ShareHandler.FILE_PROVIDER_NAME);
+        NativeShare.Share(TITLE, TEXT, path, "image/*", FILE_PROVIDER_NAME);
     }
 }

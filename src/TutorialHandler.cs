@@ -27,7 +27,7 @@ public class TutorialHandler : MonoBehaviour {
             Tutorial = true;
         }
 
-        FirstTimeTutorial = (PlayerPrefs.GetInt("TutorialFinished", 0) == 1) ? false : true;
+        FirstTimeTutorial = PlayerPrefs.GetInt("TutorialFinished", 0) != 1;
     }
 
     void Start() {

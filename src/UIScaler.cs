@@ -60,7 +60,7 @@ public class UIScaler : MonoBehaviour
 		else
 			TR.localScale = Vector3.MoveTowards(TR.localScale, ls * Size, Time.deltaTime * Speed);
 
-		Dis1 = Vector3.Distance(TR.localScale, ls * 1.0f);
+		Dis1 = Vector3.Distance(TR.localScale, ls);
 		Dis2 = Vector3.Distance(TR.localScale, ls * Size);
 
 		// Direction flips within 0.025 of either end, so the scale keeps bouncing between them.

@@ -50,7 +50,7 @@ public class VendingItem : MonoBehaviour
 			if (Tr.position.y < 8.3f && !Rb.isKinematic)
 			{
 				Rb.isKinematic = true;
-				GameManager.Instance.UI_ItemStuck.gameObject.SetActive(true);
+				GameManager.Instance.UI_ItemStuck.SetActive(true);
 			}
 		}
 
@@ -67,7 +67,7 @@ public class VendingItem : MonoBehaviour
 			if (Vector3.Distance(Tr.position, GM.ItemReviewPos.position) < 0.25f)
 			{
 				GetComponent<ObjectRotater>().enabled = true;
-				GM.UI_RotatingBG.gameObject.SetActive(true);
+				GM.UI_RotatingBG.SetActive(true);
 				enabled = false;
 			}
 
@@ -156,7 +156,7 @@ public class VendingItem : MonoBehaviour
 		
 		if (GoToItemReview)
 		{
-			GM.UI_RotatingBG.gameObject.SetActive(false);
+			GM.UI_RotatingBG.SetActive(false);
 
 			TutorialHandler.Instance.NextTutorialStage(TutorialHandler.TutorialStates.CollectPresent);
 		}

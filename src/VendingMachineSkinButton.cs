@@ -41,7 +41,7 @@ public class VendingMachineSkinButton : MonoBehaviour
 		if (IsInventory)
 		{
 			// Saved keys are zero-based, so button 3 reads Inventory_2_Unlocked.
-			if (PlayerPrefs.GetInt("Inventory_" + ((Num - 1).ToString()) + "_Unlocked") == 1)
+			if (PlayerPrefs.GetInt("Inventory_" + (Num - 1) + "_Unlocked") == 1)
 			{
 				Unlocked = true;
 				SelectUnlockButtonText.text = "Select";
@@ -62,7 +62,7 @@ public class VendingMachineSkinButton : MonoBehaviour
 		}
 		else
 		{
-			if (PlayerPrefs.GetInt("VendingMachineSkin_" + ((Num - 1).ToString()) + "_Unlocked") == 1)
+			if (PlayerPrefs.GetInt("VendingMachineSkin_" + (Num - 1) + "_Unlocked") == 1)
 			{
 				Unlocked = true;
 				SelectUnlockButtonText.text = "Select";

@@ -19,12 +19,10 @@ namespace EZCameraShake
         {
             // Each axis is smoothed as an angle, so going from 350 to 10 degrees travels 20
             // degrees through 0 rather than 340 back. The velocity axes are updated in place.
-            Vector3 result = new Vector3(
+            return new Vector3(
                 Mathf.SmoothDampAngle(current.x, target.x, ref velocity.x, smoothTime),
                 Mathf.SmoothDampAngle(current.y, target.y, ref velocity.y, smoothTime),
                 Mathf.SmoothDampAngle(current.z, target.z, ref velocity.z, smoothTime));
-
-            return result;
         }
 
         /// <summary>
