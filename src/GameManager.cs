@@ -324,7 +324,7 @@ public class GameManager : MonoBehaviour
         {
             if (ItemStuck == null)
             {
-                bool runfunction = false;
+                bool tapHandled = false;
                     Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                     RaycastHit hit;
                     if (Physics.Raycast(ray, out hit, 500, ItemMask))
@@ -333,7 +333,7 @@ public class GameManager : MonoBehaviour
                         {
                             if (hit.transform.CompareTag("Item"))
                             {
-                                runfunction = true;
+                                tapHandled = true;
                                 if (hit.transform.GetComponent<VendingItem>().GoToItemReview)
                                 {
                                     hit.transform.GetComponent<VendingItem>().RemoveItem(false);
@@ -356,14 +356,14 @@ public class GameManager : MonoBehaviour
                                 SM.ClearCashSound();
                                 hit.transform.GetComponent<ClearCash>().Pressed();
                                 AddMoney(MoneyInVendingMachine * -1);
-                                runfunction = true;
+                                tapHandled = true;
                             }
                         }
                         if (hit.transform.CompareTag("NumberButton"))
                         {
                             SM.ClickSound();
                             hit.transform.GetComponent<ClearCash>().Pressed();
-                            runfunction = true;
+                            tapHandled = true;
                         }
 
                         if (hit.transform.CompareTag("Coin_1d"))
@@ -377,7 +377,7 @@ public class GameManager : MonoBehaviour
                                 ShowCoinShop();
                             }
                             hit.transform.GetComponent<UIScaler>().SinglePulse();
-                            runfunction = true;
+                            tapHandled = true;
                         }
 
                         if (hit.transform.CompareTag("Coin_50c"))
@@ -391,7 +391,7 @@ public class GameManager : MonoBehaviour
                                 ShowCoinShop();
                             }
                             hit.transform.GetComponent<UIScaler>().SinglePulse();
-                            runfunction = true;
+                            tapHandled = true;
                         }
 
                         if (hit.transform.CompareTag("Coin_10c"))
@@ -406,11 +406,11 @@ public class GameManager : MonoBehaviour
                                 //open coin shop
                             }
                             hit.transform.GetComponent<UIScaler>().SinglePulse();
-                            runfunction = true;
+                            tapHandled = true;
                         }
                     }
 
-                    if (runfunction)
+                    if (tapHandled)
                         return;
 
                     if (Physics.Raycast(ray, out hit, 500, RowMask))
@@ -570,22 +570,22 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
-        int x = Levels[CurrentLevel];
+        int RowsToMark = Levels[CurrentLevel];
 
         List<VendingRow> Rows = VendingRows.ToList();
 
         List<VendingRow> RandomRows = new List<VendingRow>();
 
-        for (int x1 = 0; x1 < VendingRows.Length; x1++)
+        for (int i = 0; i < VendingRows.Length; i++)
         {
-            VendingRows[x1].IsLevelItem = false;
+            VendingRows[i].IsLevelItem = false;
         }
 
-        for (int i = 0; i < x; i++)
+        for (int i = 0; i < RowsToMark; i++)
         {
-            int t = UnityEngine.Random.Range(0, Rows.Count);
-            RandomRows.Add(Rows[t]);
-            Rows.RemoveAt(t);
+            int RandomIndex = UnityEngine.Random.Range(0, Rows.Count);
+            RandomRows.Add(Rows[RandomIndex]);
+            Rows.RemoveAt(RandomIndex);
             // we remove one number so the same number is not taken twice.
         }
 
@@ -702,7 +702,7 @@ public class GameManager : MonoBehaviour
 
     bool CheckPoolHasInactiveItem(int ID)
     {
-        bool B = false;
+        bool HasInactiveItem = false;
         
         GameObject[] ItemArray = GetCanPool(ID);
         
@@ -710,11 +710,11 @@ public class GameManager : MonoBehaviour
         {
             if(!ItemArray[j].activeSelf)
             { //has inactive item
-                B = true;
+                HasInactiveItem = true;
                 break;
             }
         }
-        return B;
+        return HasInactiveItem;
     }
 
 
@@ -1171,43 +1171,43 @@ public class GameManager : MonoBehaviour
         FillAllRows();
     }
 
-    public string CentsToString(int num)
+    public string CentsToString(int Cents)
     {
-        int RemaingInCent = num;
+        int RemainingCents = Cents;
 
 
-        int EuroAmount = 0;
+        int DollarAmount = 0;
 
-        while (RemaingInCent >= 100)
+        while (RemainingCents >= 100)
         {
-            RemaingInCent -= 100;
-            EuroAmount += 1;
+            RemainingCents -= 100;
+            DollarAmount += 1;
         }
 
-        string PrettyEuroString = EuroAmount.ToString();
-        string PrettyCentString = RemaingInCent.ToString();
+        string PrettyDollarString = DollarAmount.ToString();
+        string PrettyCentString = RemainingCents.ToString();
 
-        if (EuroAmount < 10)
+        if (DollarAmount < 10)
         {
-            PrettyEuroString = "0" + EuroAmount.ToString();
+            PrettyDollarString = "0" + DollarAmount.ToString();
         }
 
-        if (EuroAmount <= 0)
+        if (DollarAmount <= 0)
         {
-            PrettyEuroString = "00";
+            PrettyDollarString = "00";
         }
 
-        if (RemaingInCent < 10)
+        if (RemainingCents < 10)
         {
-            PrettyCentString = "0" + RemaingInCent.ToString();
+            PrettyCentString = "0" + RemainingCents.ToString();
         }
 
-        if (RemaingInCent <= 0)
+        if (RemainingCents <= 0)
         {
             PrettyCentString = "00";
         }
 
-        return "$:" + PrettyEuroString + "," + PrettyCentString;
+        return "$:" + PrettyDollarString + "," + PrettyCentString;
     }
 
     public void SwitchDetailMode()

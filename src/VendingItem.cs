@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class VendingItem : MonoBehaviour
 {
-	public int PIVM;
+	public int ItemPositionIndex;
 	public bool GoToItemReview;
 	public bool Bought;
 
@@ -116,10 +116,10 @@ public class VendingItem : MonoBehaviour
 	public void MoveToPosition()
 	{
 		// An index of -1 leaves the item where it is.
-		if (PIVM == -1)
+		if (ItemPositionIndex == -1)
 			return;
 
-		TargetPosition = VR.ItemPositions[PIVM].position;
+		TargetPosition = VR.ItemPositions[ItemPositionIndex].position;
 
 		enabled = true;
 	}
@@ -173,16 +173,16 @@ public class VendingItem : MonoBehaviour
 		VR.IsLevelItem = false;
 		VR.Arrow.SetActive(false);
 
-		bool IsLevelItems = true;
+		bool NoLevelItemsLeft = true;
 
 		// The level is done only when no row still holds a level item.
 		for (int i = 0; i < GM.VendingRows.Length; i++)
 		{
 			if (GM.VendingRows[i].IsLevelItem)
-				IsLevelItems = false;
+				NoLevelItemsLeft = false;
 		}
 
-		if (IsLevelItems && !GM.EndlessMode)
+		if (NoLevelItemsLeft && !GM.EndlessMode)
 		{
 			// Stores at least the level after next; with CurrentLevel 2 it becomes 4. A higher
 			// stored count is never lowered.

@@ -34,7 +34,7 @@ public class VendingRow
     {
         for (int i = 0; i < ItemsInRow.Count; i++)
         {
-            ItemsInRow[i].PIVM = i;
+            ItemsInRow[i].ItemPositionIndex = i;
             ItemsInRow[i].VR = this;
             ItemsInRow[i].MoveToPosition();
         }
