@@ -21,15 +21,15 @@ public class FirebaseHandler : MonoBehaviour
         FirebaseMessaging.TokenReceived += OnTokenReceived;
         FirebaseMessaging.MessageReceived += OnMessageReceived;
 
-        Dictionary<string, object> p = new Dictionary<string, object>();
-        p.Add("installedwithlink", 0);
+        Dictionary<string, object> defaults = new Dictionary<string, object>();
+        defaults.Add("installedwithlink", 0);
 
-        FirebaseRemoteConfig.SetDefaults(p);
+        FirebaseRemoteConfig.SetDefaults(defaults);
         FirebaseRemoteConfig.FetchAsync().ContinueWith(FetchComplete);
     }
     void LateStart()
     {
-        ConfigValue value4 = FirebaseRemoteConfig.GetValue("installedwithlink", null);   
+        ConfigValue installedWithLink = FirebaseRemoteConfig.GetValue("installedwithlink", null);   
     }
     void FetchComplete(Task fetchTask)
     {
@@ -81,11 +81,11 @@ public class FirebaseHandler : MonoBehaviour
         string _key = string.Empty;
         string _value = string.Empty;
 
-        foreach (KeyValuePair<string, string> values in e.Message.Data)
+        foreach (KeyValuePair<string, string> pair in e.Message.Data)
         {
-            Debug.Log("Data: " + values.Key + values.Value);
-            _key = values.Key;
-            _value = values.Value;
+            Debug.Log("Data: " + pair.Key + pair.Value);
+            _key = pair.Key;
+            _value = pair.Value;
             switch (_key)
             {
                 case "pushnot_freegold":

@@ -21,10 +21,10 @@ public class MoveToGameScene : MonoBehaviour
     void Start()
     {
         PermissionPopUp.SetActive(false);
-        StartCoroutine(go());
+        StartCoroutine(LoadGameScene());
     }
 
-    IEnumerator go()
+    IEnumerator LoadGameScene()
     {
         loadingText.text = "LOADING...";
 

@@ -31,9 +31,9 @@ public class NotificationsHandler : MonoBehaviour {
 		AndroidNotifications.clearAll();
 		for (int i = 0; i < Notifications.Length; i++) {
 			TimeSpan t = DateTime.Now.Subtract(Notifications[i].FinTime);
-			int TimeFinnished = (int)t.TotalSeconds;
+			int TimeFinished = (int)t.TotalSeconds;
 
-			if (TimeFinnished >= 0) {
+			if (TimeFinished >= 0) {
 				Notifications[i].Title = string.Empty;
 			}
 		}
@@ -89,9 +89,9 @@ public class NotificationsHandler : MonoBehaviour {
 			if (Notifications[i].Title.Length > 0) {
 				TimeSpan t = DateTime.Now.Subtract(Notifications[i].FinTime);
 				int TimeToNotify = (int)Mathf.Abs((float)t.TotalSeconds);
-				int TimeFinnished = (int)t.TotalSeconds;
+				int TimeFinished = (int)t.TotalSeconds;
 
-				if (TimeFinnished < 0) {
+				if (TimeFinished < 0) {
 					Instance.SetNotification(i, Notifications[i].Title, Notifications[i].Body, Notifications[i].Group, TimeToNotify);
 				}
 			}

@@ -15,10 +15,10 @@ public class Particle : MonoBehaviour
 
     public Transform Target;
 
-    float expltim;
+    float ExplosionTime;
     float GravityFloat = 0;
     float SpeedFloat = 0;
-    bool FirstSdone;
+    bool FirstSetupDone;
 
     void Awake()
     {
@@ -27,9 +27,9 @@ public class Particle : MonoBehaviour
 
     void FirstSetup()
     {
-        if (!FirstSdone)
+        if (!FirstSetupDone)
         {
-            FirstSdone = true;
+            FirstSetupDone = true;
             img = this.GetComponent<Image>();
             SpeedFloat = Speed;
         }
@@ -48,7 +48,7 @@ public class Particle : MonoBehaviour
         col.a = 1;
         img.color = col;
 
-        expltim = 0;
+        ExplosionTime = 0;
         GravityFloat = 0;
         SpeedFloat = Speed;
     }
@@ -61,9 +61,9 @@ public class Particle : MonoBehaviour
 
     void Update()
     {
-        expltim += Time.deltaTime;
+        ExplosionTime += Time.deltaTime;
 
-        if (expltim > 0.5f && Target != null)
+        if (ExplosionTime > 0.5f && Target != null)
         {
             // If there is a target
             Tr.position = Vector3.MoveTowards(Tr.position, Target.position, (Speed) * 100 * Time.deltaTime);

@@ -24,7 +24,7 @@ public class UIParticleHandler : MonoBehaviour {
 
 		public void ShowParticles(sprites spr, int Amount, Vector2 Pos, Transform Target) {
 				for (int i = 0; i < Amount; i++) {
-						float num = 360 / Amount;
+						float AngleStep = 360 / Amount;
 
 						if (i < Particles.Length) {
 								Particles[CurrentParticle].Reset();
@@ -47,7 +47,7 @@ public class UIParticleHandler : MonoBehaviour {
 										Particles[CurrentParticle].img.sprite = Puzzle;
 								}
 
-								Particles[CurrentParticle].Tr.Rotate(0, 0, (num * (i + 1)) + Random.Range(-10, 10));
+								Particles[CurrentParticle].Tr.Rotate(0, 0, (AngleStep * (i + 1)) + Random.Range(-10, 10));
 
 								Particles[CurrentParticle].gameObject.SetActive(true);
 								CurrentParticle++;

@@ -27,8 +27,8 @@ public class UIScaler : MonoBehaviour
 
 	public bool Shrink;
 
-	float Dis1;
-	float Dis2;
+	float DistanceToStart;
+	float DistanceToSize;
 
 	private void Awake()
 	{
@@ -60,14 +60,14 @@ public class UIScaler : MonoBehaviour
 		else
 			TR.localScale = Vector3.MoveTowards(TR.localScale, ls * Size, Time.deltaTime * Speed);
 
-		Dis1 = Vector3.Distance(TR.localScale, ls);
-		Dis2 = Vector3.Distance(TR.localScale, ls * Size);
+		DistanceToStart = Vector3.Distance(TR.localScale, ls);
+		DistanceToSize = Vector3.Distance(TR.localScale, ls * Size);
 
 		// Direction flips within 0.025 of either end, so the scale keeps bouncing between them.
-		if (Dis1 < 0.025f)
+		if (DistanceToStart < 0.025f)
 			Shrink = false;
 
-		if (Dis2 < 0.025f)
+		if (DistanceToSize < 0.025f)
 			Shrink = true;
 
 		if (Pulse_5)
@@ -75,7 +75,7 @@ public class UIScaler : MonoBehaviour
 			tim += Time.deltaTime;
 
 			// Pulse5 keeps pulsing for over five seconds, then stops only once back at full scale.
-			if (tim > 5 && Dis1 < 0.025f)
+			if (tim > 5 && DistanceToStart < 0.025f)
 			{
 				tim = 0;
 				TR.localScale = ls;
@@ -87,10 +87,10 @@ public class UIScaler : MonoBehaviour
 		{
 			// A single pulse has to reach the small end first, so starting at full scale does not
 			// end it at once.
-			if (Dis2 < 0.025f)
+			if (DistanceToSize < 0.025f)
 				SinglePulseBool = true;
 
-			if (SinglePulseBool && Dis1 < 0.025f)
+			if (SinglePulseBool && DistanceToStart < 0.025f)
 			{
 				TR.localScale = ls;
 				Pulse_Single = false;
