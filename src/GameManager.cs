@@ -1075,7 +1075,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        if(Allskinsunlocked == true)
+        if(Allskinsunlocked)
         {
             NewSkinsTextObject.SetActive(false);
         }

@@ -28,9 +28,7 @@ public class Game_LevelButton : MonoBehaviour
 
         foreach (var s in arr)
         {
-            if (Int32.TryParse(s, out Num))
-            {
-            }
+            Int32.TryParse(s, out Num);
         }
 
         if (Num <= PlayerPrefs.GetInt("Game_LevelsUnlocked"))

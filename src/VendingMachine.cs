@@ -1,14 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Component with no behaviour of its own; its constructor and callbacks are empty.
+/// Component with no behaviour of its own; its callbacks are empty.
 /// </summary>
 public class VendingMachine : MonoBehaviour
 {
-	public VendingMachine()
-	{
-	}
-
 	// Use this for initialization
 	void Start ()
     {
